@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+
+namespace GALREVAN.Dictionary.Models
+{
+    public class QuestionAnswerUpdateResquestModel
+    {
+        public string Question { get; set; }
+        public string Answer { get; set; }
+        public List<string> Labels { get; set; }
+        public string LanguageCode { get; set; }
+    }
+}
