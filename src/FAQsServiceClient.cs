@@ -175,9 +175,10 @@ namespace GALREVAN.Dictionary.FAQs.Client
             Client.DefaultRequestHeaders.Remove("X-ApplicationId");
             Client.DefaultRequestHeaders.Add("X-ApplicationId", applicationId.ToString());
 
-            // Authorization is cleared even if no credential is configured, so the request then
-            // goes unauthenticated.
+            // Authorization and X-PublicKey are cleared even if no credential is configured, so the
+            // request then goes unauthenticated.
             Client.DefaultRequestHeaders.Remove("Authorization");
+            Client.DefaultRequestHeaders.Remove("X-PublicKey");
 
             // Precedence is APIKey, then BasicAuthKey, then PublicKey; only the first non-empty
             // one is used.
@@ -193,9 +194,6 @@ namespace GALREVAN.Dictionary.FAQs.Client
             //check public key
             else if (!string.IsNullOrEmpty(settings.PublicKey))
             {
-                // X-PublicKey is removed only on this branch, so a value from an earlier call
-                // stays when a later application uses another scheme.
-                Client.DefaultRequestHeaders.Remove("X-PublicKey");
                 Client.DefaultRequestHeaders.Add("X-PublicKey", settings.PublicKey);
                 Client.DefaultRequestHeaders.Add("Authorization", "Bearer " + settings.PublicKey);
             }
