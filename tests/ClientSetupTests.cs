@@ -13,7 +13,7 @@ namespace GALREVAN.Dictionary.FAQs.Client.Tests
     {
         private static readonly Guid OwnApp = Guid.NewGuid();
 
-        private static ServiceProvider Provider(Dictionary<string, string> values)
+        internal static ServiceProvider Provider(Dictionary<string, string> values)
         {
             IConfiguration configuration = new ConfigurationBuilder().AddInMemoryCollection(values).Build();
             ServiceCollection services = new ServiceCollection();
