@@ -41,8 +41,7 @@ namespace GALREVAN.Dictionary.FAQs.Client
         }
 
         /// <summary>
-        /// Labels and language code are appended unencoded, so values containing "&amp;", "=" or
-        /// spaces change the query. Labels repeat as "&amp;labels=a&amp;labels=b".
+        /// Labels and language code are escaped; labels repeat as "&amp;labels=a&amp;labels=b".
         /// </summary>
         public async Task<ResponsePagination<QuestionAnswerResponseModel>> GetFAQs(Guid applicationId, [FromQuery] List<string> labels, [FromQuery] string languageCode, [FromQuery] int page = 1, [FromQuery] int size = 20)
         {
@@ -53,12 +52,12 @@ namespace GALREVAN.Dictionary.FAQs.Client
             {
                 labels.ForEach(label =>
                 {
-                    url = url + "&labels=" + label;
+                    url = url + "&labels=" + Uri.EscapeDataString(label);
                 });
             }
             if (!string.IsNullOrEmpty(languageCode))
             {
-                url = url + "&languageCode=" + languageCode;
+                url = url + "&languageCode=" + Uri.EscapeDataString(languageCode);
             }
             // Headers are set on the shared Client before the request, so they must be rebuilt
             // here for each call's application.

@@ -39,11 +39,12 @@ namespace GALREVAN.Dictionary.FAQs.Client.Tests
         public async Task GetFAQs_FiltersByAnyLabelAndLanguageAndPages()
         {
             await Create("Q1", "account", "en");
-            await Create("Q2", "billing", "de");
+            await Create("Q2", "billing & plans", "de");
             await Create("Q3", "privacy", "en");
 
             Assert.Equal(new[] { "Q1", "Q3" }, (await _client.GetFAQs(_app, new List<string> { "account", "privacy" }, null)).Data.Select(f => f.Question));
             Assert.Equal(new[] { "Q2" }, (await _client.GetFAQs(_app, null, "de")).Data.Select(f => f.Question));
+            Assert.Equal(new[] { "Q2" }, (await _client.GetFAQs(_app, new List<string> { "billing & plans" }, null)).Data.Select(f => f.Question));
             Assert.Equal(new[] { "Q3" }, (await _client.GetFAQs(_app, null, null, 2, 2)).Data.Select(f => f.Question));
         }
 
