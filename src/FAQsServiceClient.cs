@@ -61,9 +61,7 @@ namespace GALREVAN.Dictionary.FAQs.Client
             }
             // Headers are set on the shared Client before the request, so they must be rebuilt
             // here for each call's application.
-            BuildHttpClient(applicationId);
-
-            var response = await Client.GetAsync(url);
+            var response = await Send(applicationId, () => Client.GetAsync(url));
             // The body is parsed whatever the HTTP status; an error body without Data yields null
             // rather than an exception.
             var responseModel = JsonConvert.DeserializeObject<ResponsePagination<QuestionAnswerResponseModel>>(await response.Content.ReadAsStringAsync());
@@ -83,9 +81,8 @@ namespace GALREVAN.Dictionary.FAQs.Client
         public async Task<ResponseObject<QuestionAnswerResponseModel>> FindFAQ(Guid applicationId, Guid faqId)
         {
             string url = BuildUrl(applicationId, baseUrl + $"/{faqId}");
-            BuildHttpClient(applicationId);
 
-            var response = await Client.GetAsync(url);
+            var response = await Send(applicationId, () => Client.GetAsync(url));
             var responseModel = JsonConvert.DeserializeObject<ResponseObject<QuestionAnswerResponseModel>>(await response.Content.ReadAsStringAsync());
 
             if (responseModel == null || responseModel.Data == null)
@@ -100,10 +97,9 @@ namespace GALREVAN.Dictionary.FAQs.Client
         public async Task<ResponseObject<QuestionAnswerResponseModel>> CreateFAQ(Guid applicationId, QuestionAnswerUpdateResquestModel model)
         {
             string url = BuildUrl(applicationId, baseUrl ?? "");
-            BuildHttpClient(applicationId);
 
             StringContent stringContent = new StringContent(JsonConvert.SerializeObject(model), Encoding.UTF8, "application/json");
-            var response = await Client.PostAsync(url, stringContent);
+            var response = await Send(applicationId, () => Client.PostAsync(url, stringContent));
             var responseModel = JsonConvert.DeserializeObject<ResponseObject<QuestionAnswerResponseModel>>(await response.Content.ReadAsStringAsync());
 
             if (responseModel == null || responseModel.Data == null)
@@ -115,10 +111,9 @@ namespace GALREVAN.Dictionary.FAQs.Client
         public async Task<ResponseObject<QuestionAnswerResponseModel>> UpdateFAQ(Guid applicationId, Guid faqId, QuestionAnswerUpdateResquestModel model)
         {
             string url = BuildUrl(applicationId, baseUrl + $"/{faqId}");
-            BuildHttpClient(applicationId);
 
             StringContent stringContent = new StringContent(JsonConvert.SerializeObject(model), Encoding.UTF8, "application/json");
-            var response = await Client.PutAsync(url, stringContent);
+            var response = await Send(applicationId, () => Client.PutAsync(url, stringContent));
             var responseModel = JsonConvert.DeserializeObject<ResponseObject<QuestionAnswerResponseModel>>(await response.Content.ReadAsStringAsync());
 
             if (responseModel == null || responseModel.Data == null)
@@ -133,10 +128,9 @@ namespace GALREVAN.Dictionary.FAQs.Client
         public async Task<ResponseObject<QuestionAnswerResponseModel>> UpdatePatchBank(Guid applicationId, Guid faqId, QuestionAnswerPatchUpdateResquestModel model)
         {
             string url = BuildUrl(applicationId, baseUrl + $"/{faqId}");
-            BuildHttpClient(applicationId);
 
             StringContent stringContent = new StringContent(JsonConvert.SerializeObject(model), Encoding.UTF8, "application/json");
-            var response = await Client.PatchAsync(url, stringContent);
+            var response = await Send(applicationId, () => Client.PatchAsync(url, stringContent));
             var responseModel = JsonConvert.DeserializeObject<ResponseObject<QuestionAnswerResponseModel>>(await response.Content.ReadAsStringAsync());
 
             if (responseModel == null || responseModel.Data == null)
@@ -151,9 +145,8 @@ namespace GALREVAN.Dictionary.FAQs.Client
         public async Task<ResponseObject<QuestionAnswerResponseModel>> DeleteFAQ(Guid applicationId, Guid faqId)
         {
             string url = BuildUrl(applicationId, baseUrl + $"/{faqId}");
-            BuildHttpClient(applicationId);
 
-            var response = await Client.DeleteAsync(url);
+            var response = await Send(applicationId, () => Client.DeleteAsync(url));
             var responseModel = JsonConvert.DeserializeObject<ResponseObject<QuestionAnswerResponseModel>>(await response.Content.ReadAsStringAsync());
 
             if (responseModel == null || responseModel.Data == null)
@@ -163,8 +156,7 @@ namespace GALREVAN.Dictionary.FAQs.Client
         }
 
         /// <summary>
-        /// Rewrites default headers on the shared Client, so overlapping calls for different
-        /// applications on one instance can see each other's headers.
+        /// Rewrites default headers on the shared Client; calls build them through Send.
         /// </summary>
         protected virtual void BuildHttpClient(Guid applicationId)
         {
@@ -195,6 +187,18 @@ namespace GALREVAN.Dictionary.FAQs.Client
             {
                 Client.DefaultRequestHeaders.Add("X-PublicKey", settings.PublicKey);
                 Client.DefaultRequestHeaders.Add("Authorization", "Bearer " + settings.PublicKey);
+            }
+        }
+
+        /// <summary>
+        /// A request copies the default headers as it starts, so both happen under one lock.
+        /// </summary>
+        private Task<HttpResponseMessage> Send(Guid applicationId, Func<Task<HttpResponseMessage>> send)
+        {
+            lock (Client)
+            {
+                BuildHttpClient(applicationId);
+                return send();
             }
         }
 

@@ -14,6 +14,14 @@ namespace GALREVAN.Dictionary.FAQs.Client.Tests
         {
         }
 
+        public Action<Guid> HeadersBuilt { get; set; }
+
+        protected override void BuildHttpClient(Guid applicationId)
+        {
+            base.BuildHttpClient(applicationId);
+            HeadersBuilt?.Invoke(applicationId);
+        }
+
         public string Url(Guid applicationId, string path)
         {
             return BuildUrl(applicationId, path);

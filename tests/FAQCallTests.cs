@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
+
+using Microsoft.Extensions.Configuration;
 
 using GALREVAN.Dictionary.Models;
 
@@ -13,10 +16,12 @@ namespace GALREVAN.Dictionary.FAQs.Client.Tests
     {
         private readonly IFAQsServiceClient _client;
         private readonly Guid _app = Guid.NewGuid();
+        private readonly string _url;
 
         public FAQCallTests(StubFixture stub)
         {
             _client = stub.Client;
+            _url = stub.Url;
         }
 
         private async Task<QuestionAnswerResponseModel> Create(string question, string label, string languageCode)
@@ -46,6 +51,18 @@ namespace GALREVAN.Dictionary.FAQs.Client.Tests
             Assert.Equal(new[] { "Q2" }, (await _client.GetFAQs(_app, null, "de")).Data.Select(f => f.Question));
             Assert.Equal(new[] { "Q2" }, (await _client.GetFAQs(_app, new List<string> { "billing & plans" }, null)).Data.Select(f => f.Question));
             Assert.Equal(new[] { "Q3" }, (await _client.GetFAQs(_app, null, null, 2, 2)).Data.Select(f => f.Question));
+        }
+
+        [Fact]
+        public async Task OverlappingCalls_EachSendTheirOwnApplication()
+        {
+            await Create("Q1", "account", "en");
+            ExposedFAQsServiceClient client = new ExposedFAQsServiceClient(new ConfigurationBuilder().Build(), new FAQServiceSettings { ServiceBaseUrl = _url });
+            Task other = null;
+            client.HeadersBuilt = id => { if (id == _app) { other = Task.Run(() => client.FindFAQ(Guid.NewGuid(), _app)); Thread.Sleep(500); } };
+
+            Assert.Equal("Q1", (await client.GetFAQs(_app, null, null)).Data.Single().Question);
+            await other;
         }
 
         [Fact]

@@ -19,13 +19,16 @@ namespace GALREVAN.Dictionary.FAQs.Client.Tests
 
         public IFAQsServiceClient Client { get; private set; }
 
+        public string Url { get; private set; }
+
         public async Task InitializeAsync()
         {
             _stub = FAQService.Program.Build(new[] { "--urls", "http://127.0.0.1:0" });
             await _stub.StartAsync();
+            Url = _stub.Urls.First();
             _provider = ClientSetupTests.Provider(new Dictionary<string, string>
             {
-                ["FAQServiceSettings:ServiceBaseUrl"] = _stub.Urls.First(),
+                ["FAQServiceSettings:ServiceBaseUrl"] = Url,
                 ["FAQServiceSettings:APIKey"] = "test-key",
             });
             Client = _provider.CreateScope().ServiceProvider.GetRequiredService<IFAQsServiceClient>();

@@ -111,7 +111,7 @@ namespace FAQService
         private static IResult Reply(QuestionAnswerResponseModel faq)
         {
             if (faq == null)
-                return Results.NotFound(new { Message = "No FAQ with this id" });
+                return Results.NotFound();
             return Results.Ok(new ResponseObject<QuestionAnswerResponseModel> { Data = faq });
         }
     }
