@@ -1,5 +1,3 @@
-#pragma warning disable
-
 namespace GALREVAN.Dictionary.FAQs.Client
 {
     /// <summary>
@@ -7,8 +5,5 @@ namespace GALREVAN.Dictionary.FAQs.Client
     /// </summary>
     public class FAQServiceSettings : GALREVAN.Framework.ServiceClient.Configs.BaseServiceSettings
     {
-        public FAQServiceSettings() : base()
-        {
-        }
     }
 }
