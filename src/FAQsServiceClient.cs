@@ -175,12 +175,12 @@ namespace GALREVAN.Dictionary.FAQs.Client
             // one is used.
             if (!string.IsNullOrEmpty(settings.APIKey))
             {
-                Client.DefaultRequestHeaders.Add("Authorization", settings.APIKey ?? "");
+                Client.DefaultRequestHeaders.Add("Authorization", settings.APIKey);
             }
             //check basic auth
             else if (!string.IsNullOrEmpty(settings.BasicAuthKey))
             {
-                Client.DefaultRequestHeaders.Add("Authorization", settings.BasicAuthKey ?? "");
+                Client.DefaultRequestHeaders.Add("Authorization", settings.BasicAuthKey);
             }
             //check public key
             else if (!string.IsNullOrEmpty(settings.PublicKey))
